@@ -21,7 +21,9 @@ namespace UnityEngine
     public class Object
     {
         internal bool m_Destroyed;
-        public string name;
+        private string m_Name;
+
+        public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
         public static void Destroy(Object obj)
         {
@@ -155,6 +157,7 @@ namespace UnityEngine
         internal GameObject m_GameObject;
 
         public GameObject gameObject { get { return m_GameObject; } }
+        public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
