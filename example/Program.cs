@@ -166,13 +166,20 @@ public static class Program
         {
             s.AppendLine("menu " + (((Canvas)Scenes.Get(menu, "m_Canvas")).enabled ? "open" : "closed")
                 + string.Join("", new[] { "m_SettingsMenu", "m_LevelSelectMenu", "m_CompleteText" }.Select(p => (Scenes.Get(menu, p) as GameObject).activeSelf ? " " + p.Substring(2) : ""))
-                + ", stars " + (Scenes.Get(menu, "m_Stars") as Toggle).isOn);
+);
             GameObject pie = Scenes.Get(menu, "m_Pie") as GameObject;
             if (pie != null)
             {
                 Material chart = pie.GetComponent<Image>().material;
                 s.AppendLine("pie " + chart.GetFloat("_Blocks").ToString("F2") + " " + chart.GetColor("_Color") + (pie.activeSelf ? "" : " hidden"));
             }
+        }
+        FallingStars stars = Object.FindObjectOfType<FallingStars>();
+        if (stars != null)
+        {
+            GameObject[] glows = Object.FindObjectsOfType<MobileLetterGlow>().Select(g => g.transform.GetChild(0).gameObject)
+                .Concat(Object.FindObjectsOfType<MobileGlowToggle>().Select(g => (GameObject)Scenes.Get(g, "m_Glow"))).ToArray();
+            s.AppendLine("stars: falling " + (stars.enabled ? "on" : "off") + ", glows shown " + glows.Count(g => g.activeSelf) + "/" + glows.Length);
         }
         foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => t.text != ""))
         {
@@ -187,8 +194,8 @@ public static class Program
         s.AppendLine("music " + sources[0].volume.ToString("F2") + ", effects " + sources[1].volume.ToString("F2") + ", sounds: "
             + string.Join(" ", sources.SelectMany(a => a.played).TakeLast(6)) + (sources[2].isPlaying ? ", moving" : ""));
         SaveLoad.GameData data = JsonUtility.FromJson<SaveLoad.GameData>(File.ReadAllText(Application.persistentDataPath + "/GameData.json"));
-        int level = Mathf.Max(SceneManager.GetActiveScene().buildIndex, 1);
-        s.AppendLine("saved: level " + data.Level + ", best " + level + " " + data.BestTimes[Mathf.Min(level, 55) - 1].ToString("F2")
+        int level = Mathf.Min(Mathf.Max(SceneManager.GetActiveScene().buildIndex, 1), SaveLoad.TOTAL_LEVELS);
+        s.AppendLine("saved: level " + data.Level + ", best " + level + " " + data.BestTimes[level - 1].ToString("F2")
             + ", secrets " + data.Secrets.Count(x => x) + ", credits " + data.Credits);
         s.AppendLine("settings: " + File.ReadAllText(Application.persistentDataPath + "/Settings.json"));
         if (Application.openedURL != null)
