@@ -13,7 +13,7 @@ public static class Scenes
 {
     public const int CREDITS = 56;
     public const int PLAYER_LAYER = 8, ATTACH_LAYER = 10;
-    public static readonly Rect LIMITS = new Rect(-20f, -10f, 80f, 40f);
+    public static readonly Rect LIMITS = new Rect(-20f, -10f, 120f, 40f);
     public static readonly float[] PLATFORM_X = { 10f, 20f, 30f };
     public const float PLATFORM_Y = 6f;
 
@@ -65,7 +65,7 @@ public static class Scenes
 
     private static void BuildLevel(int level, SceneData data)
     {
-        Box(new GameObject("Ground"), new Vector2(20f, 0f), new Vector2(70f, 2f), RigidbodyType2D.Static);
+        Box(new GameObject("Ground"), new Vector2(40f, 0f), new Vector2(110f, 2f), RigidbodyType2D.Static);
 
         GameObject player = new GameObject("Player") { tag = Phys.PLAYER_STRING, layer = PLAYER_LAYER };
         Add<SpriteRenderer>(player);
