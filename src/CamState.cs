@@ -160,9 +160,8 @@ public class CamState : MonoBehaviour
                     Time.timeScale = 1;
                     UnPause();
                     m_Menu.enabled = true;
-                    // This deadline is absolute and compared against Time.time, so the first view
-                    // check runs once Time.time passes 2 seconds.
-                    m_Timer = CHECK_TIMER;
+                    // The first view check runs 2 seconds after play starts.
+                    m_Timer = Time.time + CHECK_TIMER;
                 }
                 break;
 

@@ -218,7 +218,6 @@ public class PlayerMovement : F_RigidBody2D
         else
         {
             force += AirControl();
-            m_Effects.Jet(m_Input.input.x, m_Input.rotate, false);
             if (body2D.bodyType == RigidbodyType2D.Dynamic)
             {
                 m_Effects.Jet(m_Input.input.x, m_Input.rotate, false);

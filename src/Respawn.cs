@@ -40,9 +40,7 @@ public class Respawn : MonoBehaviour
             Bounds bounds = m_Collider.bounds;
             Rect bigger = m_SceneCamera.cameraLimits;
             bigger = new Rect(bigger.x - OFF_SCREEN_THRESHOLD, bigger.y - OFF_SCREEN_THRESHOLD, bigger.size.x + (OFF_SCREEN_THRESHOLD * 2.0f), bigger.size.y + (OFF_SCREEN_THRESHOLD * 2.0f));
-            // Rect takes a corner, yet the bounds center is passed, so the box is shifted by half
-            // its size toward positive x and y.
-            Rect playerSpace = new Rect(new Vector2( bounds.center.x,bounds.center.y), new Vector2(bounds.size.x,bounds.size.y ));
+            Rect playerSpace = new Rect(new Vector2( bounds.min.x,bounds.min.y), new Vector2(bounds.size.x,bounds.size.y ));
             if (!playerSpace.Overlaps(bigger))
             {
                 m_Dying = true;
