@@ -107,7 +107,6 @@ namespace UnityEngine
 
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
-        public GameObject gameObject { get { return transform.gameObject; } }
     }
 
     public struct LayerMask
