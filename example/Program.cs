@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -20,7 +21,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Start(args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "platformer-save"));
-        Console.WriteLine("Scene 0 loaded. Commands: frames N, move X Y, rotate R, jump, release, pause, restart, skip, zoomout 0|1, click Method [arg], state");
+        Console.WriteLine("Scene 0 loaded. Commands: frames N, move X Y, rotate R, jump, release, pause, restart, skip, zoomout 0|1, open Settings|LevelSelect, click Method [arg], state");
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
@@ -89,6 +90,11 @@ public static class Program
                 return "";
             case "skip":
                 s_Skip = true;
+                return "";
+            case "open":
+                GameMenu menu = Object.FindObjectOfType<GameMenu>();
+                ((GameObject)Scenes.Get(menu, "m_Paused")).SetActive(false);
+                ((GameObject)Scenes.Get(menu, "m_" + words[1] + "Menu")).SetActive(true);
                 return "";
             case "click":
                 return Click(words[1], words.Length > 2 ? words[2] : null);
@@ -165,8 +171,8 @@ public static class Program
         if (menu != null)
         {
             s.AppendLine("menu " + (((Canvas)Scenes.Get(menu, "m_Canvas")).enabled ? "open" : "closed")
-                + string.Join("", new[] { "m_SettingsMenu", "m_LevelSelectMenu", "m_CompleteText" }.Select(p => (Scenes.Get(menu, p) as GameObject).activeSelf ? " " + p.Substring(2) : ""))
-);
+                + string.Join("", new[] { "m_Paused", "m_SettingsMenu", "m_LevelSelectMenu", "m_CompleteText" }.Select(p => (Scenes.Get(menu, p) as GameObject).activeSelf ? " " + p.Substring(2) : ""))
+                + ", selected " + (((EventSystem)Scenes.Get(menu, "m_EventSystem")).currentSelectedGameObject?.name ?? "none"));
             GameObject pie = Scenes.Get(menu, "m_Pie") as GameObject;
             if (pie != null)
             {
@@ -174,12 +180,12 @@ public static class Program
                 s.AppendLine("pie " + chart.GetFloat("_Blocks").ToString("F2") + " " + chart.GetColor("_Color") + (pie.activeSelf ? "" : " hidden"));
             }
         }
-        FallingStars stars = Object.FindObjectOfType<FallingStars>();
-        if (stars != null)
+        ParticleSystem[] falling = Object.FindObjectsOfType<FallingStars>().SelectMany(f => f.GetComponentsInChildren<ParticleSystem>(true)).ToArray();
+        if (falling.Length > 0)
         {
             GameObject[] glows = Object.FindObjectsOfType<MobileLetterGlow>().Select(g => g.transform.GetChild(0).gameObject)
                 .Concat(Object.FindObjectsOfType<MobileGlowToggle>().Select(g => (GameObject)Scenes.Get(g, "m_Glow"))).ToArray();
-            s.AppendLine("stars: falling " + (stars.enabled ? "on" : "off") + ", glows shown " + glows.Count(g => g.activeSelf) + "/" + glows.Length);
+            s.AppendLine("stars: falling " + falling.Count(p => p.gameObject.activeInHierarchy) + "/" + falling.Length + ", glows shown " + glows.Count(g => g.activeSelf) + "/" + glows.Length);
         }
         foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => t.text != ""))
         {

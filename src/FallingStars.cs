@@ -52,9 +52,13 @@ public class FallingStars : MonoBehaviour
                 }
             }
 
-            // Setting enabled triggers OnEnable or OnDisable, which shows or hides the child
-            // systems.
+            // Setting enabled here skips OnEnable when off but never calls OnDisable, so the child
+            // systems are hidden by calling it.
             enabled = settings.Stars;
+            if (!enabled)
+            {
+                OnDisable();
+            }
         }
     }
 }

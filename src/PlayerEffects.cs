@@ -154,9 +154,9 @@ public class PlayerEffects : MonoBehaviour
 
     public void EndJump()
     {
-        // Only arms the timer when it is unset or already expired, so repeated calls each frame do
-        // not keep pushing the stop time back.
-        if (m_EndJumpTimer < Time.time)
+        // Only arms the timer while it is unset (Jump and Jet leave it at -1), so repeated calls
+        // each frame do not keep pushing the stop time back.
+        if (m_EndJumpTimer < 0.0f)
         {
             m_EndJumpTimer = Time.time + END_JUMP_TIMER;
         }

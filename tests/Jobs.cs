@@ -112,7 +112,7 @@ public class Jobs : GameTest
         Assert.Contains("\"MusicVolume\":0.8", Saved("Settings.json"));
         Assert.Equal(0, Scene);
         Run("click ToggleStars False", "click Link https://example.org");
-        Assert.Contains("stars: falling off, glows shown 0/4", Program.State());
+        Assert.Contains("stars: falling 0/4, glows shown 0/4", Program.State());
         Assert.Equal("https://example.org", Application.openedURL);
         Run("click LoadLatestLevel", "frames 1");
         Assert.Equal(1, Scene);

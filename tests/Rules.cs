@@ -119,6 +119,26 @@ public class Rules : GameTest
     }
 
     [Fact]
+    public void JumpJetStopsInTheAirSoAirControlJets()
+    {
+        Level();
+        Run("jump", "frames 1", "release", "frames 20", "move 1 0", "frames 5");
+        Assert.False(Player.grounded);
+        Assert.True(Jet("m_LeftJet") && !Jet("m_JumpJet"));
+        Assert.True(Sound("m_MoveSource").isPlaying);
+    }
+
+    [Fact]
+    public void StarsSavedOffHideTheFallingStarsAtWake()
+    {
+        File.WriteAllText(Path.Combine(m_Folder, "Settings.json"), "{\"EffectsVolume\":0.4,\"MusicVolume\":0.4,\"Stars\":false}");
+        Program.Start(m_Folder);
+        Assert.Contains("stars: falling 0/4", Program.State());
+        Level();
+        Assert.Contains("stars: falling 0/4", Program.State());
+    }
+
+    [Fact]
     public void DisabledPlayerInTheAirFiresNoJetOrSound()
     {
         Level();
@@ -157,16 +177,13 @@ public class Rules : GameTest
     {
         Level();
         SceneData scene = SceneData.instance;
-        Run("pause", "frames 1");
-        ((GameObject)Get(Menu, "m_Paused")).SetActive(false);
-        ((GameObject)Get(Menu, "m_LevelSelectMenu")).SetActive(true);
+        Run("pause", "frames 1", "open LevelSelect", "click SelectLevel");
+        Assert.Contains("menu open LevelSelectMenu, selected Level 1", Program.State());
         Run("restart", "frames 1");
         Assert.Same(scene, SceneData.instance);
-        Assert.True(((GameObject)Get(Menu, "m_Paused")).activeSelf);
-        Assert.False(((GameObject)Get(Menu, "m_LevelSelectMenu")).activeSelf);
-        Menu.SelectLevel();
-        Assert.Equal("Level 1", ((UnityEngine.EventSystems.EventSystem)Get(Menu, "m_EventSystem")).currentSelectedGameObject.name);
-        Run("restart", "frames 1");
+        Assert.Contains("menu open Paused, selected Resume", Program.State());
+        Run("open Settings", "click LastMenu", "restart", "frames 1");
         Assert.Same(scene, SceneData.instance);
+        Assert.Contains("menu open Paused, selected Resume", Program.State());
     }
 }
