@@ -65,7 +65,9 @@ public static class Scenes
 
     private static void BuildLevel(int level, SceneData data)
     {
-        Box(new GameObject("Ground"), new Vector2(40f, 0f), new Vector2(110f, 2f), RigidbodyType2D.Static);
+        GameObject ground = new GameObject("Ground");
+        ground.transform.position = new Vector2(40f, 0f);
+        Add<BoxCollider2D>(ground, "size", new Vector2(110f, 2f));
 
         GameObject player = new GameObject("Player") { tag = Phys.PLAYER_STRING, layer = PLAYER_LAYER };
         Add<SpriteRenderer>(player);

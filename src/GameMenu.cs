@@ -445,9 +445,9 @@ public class GameMenu : MonoBehaviour
     {
         Save();
 
-        // A level loads only if unlocked and in the build; otherwise nothing happens beyond the
-        // save.
-        if (level <= SaveLoad.instance.gameData.Level && level < SceneManager.sceneCountInBuildSettings)
+        // A level loads only if unlocked (level 1 always is) and in the build; otherwise nothing
+        // happens beyond the save.
+        if (level <= Mathf.Max(SaveLoad.instance.gameData.Level, 1) && level < SceneManager.sceneCountInBuildSettings)
         {
             Time.timeScale = 1;
             SceneManager.LoadScene(level);

@@ -101,10 +101,13 @@ public class PlayerEffects : MonoBehaviour
             }
             // Down jet plays only when the body's up axis points more than 0.35 along the input
             // direction.
-            if (!m_DownJet.isPlaying && Phys.Cos(new Vector2(Mathf.Sign(horizontal), 0.0f), transform.up) > ANGLE_TO_JET)
+            if (Phys.Cos(new Vector2(Mathf.Sign(horizontal), 0.0f), transform.up) > ANGLE_TO_JET)
             {
-                m_DownJet.Play();
-                EndSideJets();
+                if (!m_DownJet.isPlaying)
+                {
+                    m_DownJet.Play();
+                    EndSideJets();
+                }
                 return;
             }
         }

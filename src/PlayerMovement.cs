@@ -155,6 +155,7 @@ public class PlayerMovement : F_RigidBody2D
         // standing flags and the averaged normal.
         if (collidedThisFrame) // reset movement for this frame
         {
+            bool wasGrounded = grounded;
             grounded = false;
             standing = false;
             Vector2 avgNormal = Vector2.zero;
@@ -164,9 +165,10 @@ public class PlayerMovement : F_RigidBody2D
             {
                 avgNormal += surface.normal;
                 dir = new Vector2(surface.normal.y, -surface.normal.x);
-                // Velocity of the touched body along the surface tangent; moving platforms drag
-                // the player along once that speed exceeds GROUND_PUSH_MIN.
-                vel = surface.body.velocity.magnitude * Phys.Cos(surface.body.velocity, dir);
+                // Velocity of the touched body along the surface tangent (none for a collider
+                // without a body); moving platforms drag the player along once that speed exceeds
+                // GROUND_PUSH_MIN.
+                vel = surface.body != null ? surface.body.velocity.magnitude * Phys.Cos(surface.body.velocity, dir) : 0.0f;
                 if (Mathf.Abs(vel) > GROUND_PUSH_MIN)
                 {
                     force += vel * dir * GROUND_PUSH * Time.fixedDeltaTime;
@@ -197,6 +199,11 @@ public class PlayerMovement : F_RigidBody2D
                 }
             }
             m_AverageNormal = avgNormal.normalized;
+            // Ground found after a step without it is a landing.
+            if (grounded && !wasGrounded)
+            {
+                m_LandingTimer = Time.fixedTime + LANDING_TIMER;
+            }
         }
         else if (m_JumpEaseTimer < Time.fixedTime)
         {
@@ -241,7 +248,7 @@ public class PlayerMovement : F_RigidBody2D
             m_JumpPreTimer = JUMP_PRE_TIME + Time.fixedTime;
         }
 
-        StandUp();
+        RotationControl();
 
         // For LANDING_TIMER after a landing begins, a much stronger downward force replaces
         // gravity to stick the landing.
@@ -313,7 +320,7 @@ public class PlayerMovement : F_RigidBody2D
         }
         else if (body2D.velocity != Vector2.zero)
         {
-            return Phys.Cos(-body2D.velocity, direction) * direction * body2D.velocity.magnitude * RUN_DRAG;
+            return Phys.Cos(-body2D.velocity, direction) * direction * body2D.velocity.magnitude * RUN_DRAG * Time.fixedDeltaTime;
         }
         return Vector2.zero;
     }

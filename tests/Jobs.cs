@@ -156,7 +156,7 @@ public class Jobs : GameTest
     {
         Level();
         Run("rotate 1", "frames 2");
-        Assert.True(Jet("m_LeftJet"));
+        Assert.True(Jet("m_LeftJet") && Player.transform.angle > 0f);
         Run("rotate 0", "move 1 0", "frames 20");
         Assert.True(Player.body2D.velocity.x > 5f && Player.transform.position.x > 1f);
         Assert.True(Jet("m_LeftJet") && Sound("m_MoveSource").isPlaying);

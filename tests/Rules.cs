@@ -56,6 +56,10 @@ public class Rules : GameTest
         SaveLoad.instance.gameData = data;
         Run("click LoadLevel 0", "frames 1", "click LoadLatestLevel", "frames 1");
         Assert.Equal(3, Scene);
+        data.Level = 0;
+        SaveLoad.instance.gameData = data;
+        Run("click LoadLatestLevel", "frames 1");
+        Assert.Equal(1, Scene);
     }
 
     [Fact]
@@ -107,6 +111,7 @@ public class Rules : GameTest
         effects.Jet(1f, 0f, false);
         Assert.True(Jet("m_RightJet") && !Jet("m_LeftJet"));
         Player.transform.angle = -90f;
+        effects.Jet(1f, 0f, true);
         effects.Jet(1f, 0f, true);
         Assert.True(Jet("m_DownJet") && !Jet("m_RightJet"));
         effects.Jet(0f, 1f, true);
