@@ -50,8 +50,8 @@ public class Credits : MonoBehaviour
         float[] bestTimes = gameData.BestTimes;
         float combinedBestTime = 0;
         // Skips the two non-level scenes; bestTimes must have at least sceneCountInBuildSettings -
-        // 2 entries or this throws.
-        for (int i = 0; i < SceneManager.sceneCountInBuildSettings - 2; i++)
+        // ADDED_SCENES entries or this throws.
+        for (int i = 0; i < SceneManager.sceneCountInBuildSettings - SaveLoad.ADDED_SCENES; i++)
         {
             combinedBestTime += bestTimes[i];
         }

@@ -87,7 +87,7 @@ public class GameMenu : MonoBehaviour
                 {
                     float[] bestTimes = gameData.BestTimes;
                     float combinedBestTime = 0;
-                    for (int i = 0; i < SceneManager.sceneCountInBuildSettings -2; i++)
+                    for (int i = 0; i < SceneManager.sceneCountInBuildSettings - SaveLoad.ADDED_SCENES; i++)
                     {
                         combinedBestTime += bestTimes[i];
                     }

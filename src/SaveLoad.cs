@@ -10,10 +10,7 @@ public class SaveLoad : MonoBehaviour
 {
     public const int TOTAL_LEVELS = 55;
     public const int ADDED_SCENES = 2;
-    /// <summary>
-    /// Must equal TOTAL_LEVELS + ADDED_SCENES.
-    /// </summary>
-    public const int TOTAL_SCENES = 57; //+2 for added scenes
+    public const int TOTAL_SCENES = TOTAL_LEVELS + ADDED_SCENES;
     private const float DEFAULT_BEST_TIME = 300f;
     private const string m_LocalDataPath = "/GameData.json"; //Path for saved game data
     private const string m_SettingsPath = "/Settings.json"; //Path for saved settings data
