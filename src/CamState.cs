@@ -86,7 +86,7 @@ public class CamState : MonoBehaviour
         {
             // Only the first focus tagged "Player" is removed. The break is required because
             // RemoveAt shifts later indices.
-            if (m_AllPlatforms[i].tag == "Player")
+            if (m_AllPlatforms[i].tag == Phys.PLAYER_STRING)
             {
                 m_AllPlatforms.RemoveAt(i);
                 break;

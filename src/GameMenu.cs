@@ -321,7 +321,7 @@ public class GameMenu : MonoBehaviour
     {
         m_Remaining.text = activated.ToString() + STRING_DIVIDE + max.ToString();
         // max of 0 gives NaN or infinity for the pie.
-        SetPieChart((float)activated / (float)max);
+        SetPieChart((float)activated / max);
     }
 
     private void SetPieChart(float percent)
