@@ -35,8 +35,6 @@ public class PlayerInput : MonoBehaviour
 
     void Update()
     {
-        SaveLoad.Settings settings = SaveLoad.instance.settings;
-
         // No input is consumed while paused (timeScale 0) or during the splash.
         if (Time.timeScale == 0 || splash)
         {

@@ -118,14 +118,13 @@ public class PlayerMovement : F_RigidBody2D
         RaycastHit2D hit = Physics2D.Raycast(current, velocity.normalized, velocity.magnitude, m_Mask);
         if (hit.collider != null)
         {
-            Vector2 collisionPoint = hit.point;
-            current.y = collisionPoint.y;
+            current.y = hit.point.y;
             if (hit.rigidbody != null)
             {
                 Vector2 hitVelocity = hit.rigidbody.velocity;
                 if (hitVelocity.y != 0)
                 {
-                    current.y += velocityToOffset.y * hit.rigidbody.velocity.y;
+                    current.y += velocityToOffset.y * hitVelocity.y;
                 }
             }
             current.x += velocity.x ;
@@ -147,8 +146,6 @@ public class PlayerMovement : F_RigidBody2D
 
     void FixedUpdate()
     {
-        SaveLoad.Settings settings = SaveLoad.instance.settings;
-
         Vector2 force = Vector2.zero;
 
         // Contacts gathered by OnCollisionStay2D since the last step are turned into grounded and
@@ -585,7 +582,7 @@ public class PlayerMovement : F_RigidBody2D
         ContactPoint2D[] contacts = hit.contacts;
         if (contacts.Length > 0)
         {
-            Vector2 normal = Vector3.zero;
+            Vector2 normal = Vector2.zero;
             Vector2 origin = Vector2.zero;
 
             // Averaging the contacts of one collider gives one Surface per touched collider.
