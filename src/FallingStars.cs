@@ -12,8 +12,7 @@ public class FallingStars : MonoBehaviour
     private ParticleSystem[] m_Particles;
 
     /// <summary>
-    /// OnEnable can run before Awake fills m_Particles? No: Unity calls Awake first on the same
-    /// object, so the array is set here.
+    /// Unity calls Awake first on the same object, so m_Particles is already filled here.
     /// </summary>
     private void OnEnable ()
     {
