@@ -12,8 +12,8 @@ public class SaveLoad : MonoBehaviour
     public const int ADDED_SCENES = 2;
     public const int TOTAL_SCENES = TOTAL_LEVELS + ADDED_SCENES;
     private const float DEFAULT_BEST_TIME = 300f;
-    private const string m_LocalDataPath = "/GameData.json"; //Path for saved game data
-    private const string m_SettingsPath = "/Settings.json"; //Path for saved settings data
+    private const string LOCAL_DATA_PATH = "/GameData.json"; //Path for saved game data
+    private const string SETTINGS_PATH = "/Settings.json"; //Path for saved settings data
     [HideInInspector] public static SaveLoad instance;
     private Settings m_Settings;
     private GameData m_Data;
@@ -50,7 +50,7 @@ public class SaveLoad : MonoBehaviour
 
     private bool InitializeSettings()
     {
-        string settingsPath = Application.persistentDataPath + m_SettingsPath;
+        string settingsPath = Application.persistentDataPath + SETTINGS_PATH;
         if (File.Exists(settingsPath))
         {
             string data = File.ReadAllText(settingsPath);
@@ -77,7 +77,7 @@ public class SaveLoad : MonoBehaviour
 
     private bool InitializeData()
     {
-        GameData data = ValidateLocalData(Application.persistentDataPath + m_LocalDataPath);
+        GameData data = ValidateLocalData(Application.persistentDataPath + LOCAL_DATA_PATH);
         // A default GameData has Level 0, which marks "nothing loaded".
         if (data.Level == 0)
         {
@@ -207,12 +207,12 @@ public class SaveLoad : MonoBehaviour
     public static void SaveSettings()
     {
         // Writes to persistentDataPath; any IO exception reaches the caller.
-        File.WriteAllText(Application.persistentDataPath + m_SettingsPath, JsonUtility.ToJson(instance.settings));
+        File.WriteAllText(Application.persistentDataPath + SETTINGS_PATH, JsonUtility.ToJson(instance.settings));
     }
 
     public static void SaveData()
     {
-        File.WriteAllText(Application.persistentDataPath + m_LocalDataPath, JsonUtility.ToJson(instance.gameData));
+        File.WriteAllText(Application.persistentDataPath + LOCAL_DATA_PATH, JsonUtility.ToJson(instance.gameData));
     }
 
     /// <summary>
