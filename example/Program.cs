@@ -44,7 +44,7 @@ public static class Program
         Directory.CreateDirectory(saveFolder);
         Host.Reset();
         Application.persistentDataPath = saveFolder;
-        SceneManager.sceneCountInBuildSettings = 57;
+        SceneManager.sceneCountInBuildSettings = SaveLoad.TOTAL_SCENES;
         Host.buildScene = Scenes.Build;
         s_Move = Vector2.zero;
         s_Rotate = 0f;

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public const int CREDITS = 56;
+    public const int CREDITS = SaveLoad.TOTAL_SCENES - 1;
     public const int PLAYER_LAYER = 8, ATTACH_LAYER = 10;
     public static readonly Rect LIMITS = new Rect(-20f, -10f, 120f, 40f);
     public static readonly float[] PLATFORM_X = { 10f, 20f, 30f };
